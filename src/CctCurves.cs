@@ -31,6 +31,18 @@ namespace FeatureCctMultiChannel
         #region Constructor
 
         /// <summary>
+        /// Creates a curve from the three field parameters.
+        /// </summary>
+        public CctCurves() : base(CctMultiChannelParameters.CctCurves, Strings.CctCurvesText)
+        {
+            _parameters.Add(CctMultiChannelParameters.CctCurveValue, _cctCurveValue);
+            _parameters.Add(CctMultiChannelParameters.WarmPercentage, _warmPercentage);
+            _parameters.Add(CctMultiChannelParameters.ColdPercentage, _coldPercentage);
+
+            RegisterParametersEvents();
+        }
+
+        /// <summary>
         /// Copy constructor used by Clone: each sub-parameter is cloned, so the new curve shares no
         /// parameter objects with the source.
         /// </summary>

@@ -44,10 +44,10 @@ internal static class CctModelRules
 				concreteViewModel.MaxCctValue.Status = ParameterStatus.Error;
 			}
 
-			// The message goes on CctCurves while the error status goes on CctValue.
+			// A CCT value outside the range gets its message and its error status on CctValue.
 			if (concreteViewModel.CctValue.Value < concreteViewModel.MinCctValue.Value || concreteViewModel.CctValue.Value > concreteViewModel.MaxCctValue.Value)
 			{
-				concreteViewModel.CctCurves.StatusMessage = Strings.ResourceTextK;
+				concreteViewModel.CctValue.StatusMessage = Strings.ResourceTextK;
 				concreteViewModel.CctValue.Status = ParameterStatus.Error;
 			}
 

@@ -34,18 +34,16 @@ namespace FeatureCctMultiChannel
 		/// <param name="model">viewmodel data instance</param>
 		public override void Copy(FeatureViewModel model)
 		{
-			// Unsubscribing first keeps the copy from raising change events for each field it
-			// sets.
-			this.UnsubscribeEvents();
-
 			CctMultiChannelViewModelData data = model as CctMultiChannelViewModelData;
 
-			// A wrong type throws while events are still unsubscribed, and they are not subscribed
-			// again.
+			// A wrong type throws before events are unsubscribed, so they stay subscribed.
 			if (data == null)
 			{
 				throw new ArgumentException(Strings.InvalidViewModelType);
 			}
+
+			// Unsubscribing keeps the copy from raising change events for each field it sets.
+			this.UnsubscribeEvents();
 
 			base.Copy(model);
 			this.SubscribeEvents();

@@ -7,7 +7,6 @@ using FeatureGenerics.Validator;
 using FeatureGenerics.ViewModel;
 using NetworkLayout;
 using Utility;
-using Utility.Tracing;
 
 namespace FeatureCctMultiChannel
 {

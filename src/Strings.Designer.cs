@@ -107,6 +107,12 @@ namespace FeatureCctMultiChannel {
             }
         }
         
+        internal static string InvalidViewModelType {
+            get {
+                return ResourceManagerInstance.GetString("InvalidViewModelType", resourceCulture);
+            }
+        }
+        
         internal static string ResourceTextM {
             get {
                 return ResourceManagerInstance.GetString("ResourceTextM", resourceCulture);
