@@ -54,7 +54,7 @@ internal static class CctModelRules
 			// Curve checks run on every pass through this block, even when the range above was
 			// flagged.
 			ValidateCctCurves(concreteViewModel);
-			ValidateCctCuroveWithNumberOfActiveCurve(concreteViewModel);
+			ValidateCctCurveOrder(concreteViewModel);
 		}
 	}
 
@@ -149,14 +149,14 @@ internal static class CctModelRules
 	/// Validate that the CCT curve values of the active curves are strictly increasing.
 	/// </summary>
 	/// <param name="concreteViewModel">Concrete <see cref="CctMultiChannelViewModelData"/> instance</param>
-	private static void ValidateCctCuroveWithNumberOfActiveCurve(CctMultiChannelViewModelData concreteViewModel)
+	private static void ValidateCctCurveOrder(CctMultiChannelViewModelData concreteViewModel)
 	{
 		// With zero active curves there is nothing to order.
 		if (concreteViewModel.NumberOfActiveCurves.Value >= 1)
 		{
-			// Despite its name, this holds the highest curve value seen so far, starting at 0 so
-			// the first curve must be positive.
-			int numberOfCurvesForValidation = 0;
+			// The highest curve value seen so far, starting at 0 so the first curve must be
+			// positive.
+			int highestCurveValue = 0;
 
 			// Generate maximum of CCT value of active curve for validation.
 			FeatureGenerics.ViewModel.ParameterList<CctCurves> curves = concreteViewModel.CctCurves.Parameters;
@@ -165,7 +165,7 @@ internal static class CctModelRules
 			{
 				// Equal neighbours fail as well, so the values must strictly increase. Example:
 				// 3000, 3000, 4000 flags the second curve.
-				if (curves[index].CctCurveValueParameter.Value <= numberOfCurvesForValidation)
+				if (curves[index].CctCurveValueParameter.Value <= highestCurveValue)
 				{
 					curves[index].CctCurveValueParameter.StatusMessage = Strings.ResourceTextE;
 					curves[index].CctCurveValueParameter.Status = ParameterStatus.Error;
@@ -173,7 +173,7 @@ internal static class CctModelRules
 
 				// Taking the maximum means one high value also flags every later curve below it.
 				// Example: 3000, 6000, 4000, 5000 flags the last two.
-				numberOfCurvesForValidation = Math.Max(curves[index].CctCurveValueParameter.Value, numberOfCurvesForValidation);
+				highestCurveValue = Math.Max(curves[index].CctCurveValueParameter.Value, highestCurveValue);
 			}
 		}
 	}
