@@ -22,7 +22,7 @@ namespace FeatureCctMultiChannel
         // Step values
         private const int STEP_CCT_VALUE = 0x01;
         private const int STEP_WARM_PERCENTAGE = 0x02;
-        private const int SET_COLD_PERCENTAGE = 0x03;
+        private const int STEP_COLD_PERCENTAGE = 0x03;
 
         // Number of bytes
         private const int NUMBER_OF_BYTES_DEFAULT_VALUES = 0x08;
@@ -68,9 +68,9 @@ namespace FeatureCctMultiChannel
         /// </summary>
         protected override void HandleValuesData(CommunicationMessage message)
         {
-            // This is the start of the last slot minus one. With 10 slots it is 48, so the loop
-            // reads records at 9, 13 and so on up to 45, ten in all.
-            var index = NumberMaxCurves * NUMBER_OF_BYTES_PER_CURVES_VALUES + NUMBER_OF_BYTES_DEFAULT_VALUES;
+            // This is the index of the last byte read. With 10 slots it is 48, so the loop reads
+            // records at 9, 13 and so on up to 45, ten in all.
+            var lastByteIndex = NumberMaxCurves * NUMBER_OF_BYTES_PER_CURVES_VALUES + NUMBER_OF_BYTES_DEFAULT_VALUES;
 
             var min = (message.Data[0] << FIRST_BYTE_SHIFT) + message.Data[1];
             var max = (message.Data[2] << FIRST_BYTE_SHIFT) + message.Data[3];
@@ -86,11 +86,11 @@ namespace FeatureCctMultiChannel
             FeatureData[FeatureSet.CctMultiChannel.NumberOfCctCurves].Rows.Add(numberOfCurves);
 
             var dataIndex = NUMBER_OF_BYTES_DEFAULT_VALUES + NUMBER_OF_BYTES_NUMBER_OF_CURVES_VALUE;
-            while (dataIndex <= index)
+            while (dataIndex <= lastByteIndex)
             {
                 var curveValue = (message.Data[dataIndex] << FIRST_BYTE_SHIFT) + message.Data[dataIndex + STEP_CCT_VALUE];
                 var warmPercentage = message.Data[dataIndex + STEP_WARM_PERCENTAGE];
-                var coldPercentage = message.Data[dataIndex + SET_COLD_PERCENTAGE];
+                var coldPercentage = message.Data[dataIndex + STEP_COLD_PERCENTAGE];
 
                 FeatureData[FeatureSet.CctMultiChannel.CurveRecords].Rows.Add(curveValue, warmPercentage, coldPercentage);
                 dataIndex += NUMBER_OF_BYTES_PER_CURVES_VALUES;
