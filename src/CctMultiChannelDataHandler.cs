@@ -36,9 +36,9 @@ namespace FeatureCctMultiChannel
 
         #region IFileDataHandler Members
 
-        private CctMultiChannelViewModelData TempModel { get { return (CctMultiChannelViewModelData)(base.TempModel); } }
+        private new CctMultiChannelViewModelData TempModel { get { return (CctMultiChannelViewModelData)(base.TempModel); } }
 
-        private CctMultiChannelViewModelData Model { get { return (CctMultiChannelViewModelData)(base.Model); } }
+        private new CctMultiChannelViewModelData Model { get { return (CctMultiChannelViewModelData)(base.Model); } }
 
         public bool IsDataValidForSaving()
         {
@@ -93,16 +93,16 @@ namespace FeatureCctMultiChannel
                     });
 
                     // Add the settings data
-                    var d = new FeatureItemData() { ItemName = FeatureSet.CctMultiChannel.DefaultValues, FeatureData = defaultTable };
-                    data.ItemData.Add(d.ItemName, d);
+                    var defaultItem = new FeatureItemData() { ItemName = FeatureSet.CctMultiChannel.DefaultValues, FeatureData = defaultTable };
+                    data.ItemData.Add(defaultItem.ItemName, defaultItem);
 
                     // Add the settings data
-                    var c = new FeatureItemData() { ItemName = FeatureSet.CctMultiChannel.NumberOfCctCurves, FeatureData = numberOfCurvesTable };
-                    data.ItemData.Add(c.ItemName, c);
+                    var numberOfCurvesItem = new FeatureItemData() { ItemName = FeatureSet.CctMultiChannel.NumberOfCctCurves, FeatureData = numberOfCurvesTable };
+                    data.ItemData.Add(numberOfCurvesItem.ItemName, numberOfCurvesItem);
 
                     // Add the configuration data
-                    var e = new FeatureItemData() { ItemName = FeatureSet.CctMultiChannel.CurveRecords, FeatureData = curveRecords };
-                    data.ItemData.Add(e.ItemName, e);
+                    var curveRecordsItem = new FeatureItemData() { ItemName = FeatureSet.CctMultiChannel.CurveRecords, FeatureData = curveRecords };
+                    data.ItemData.Add(curveRecordsItem.ItemName, curveRecordsItem);
                 }
             }
             else
@@ -267,14 +267,14 @@ namespace FeatureCctMultiChannel
 
             // The CCT values are written big-endian, high byte first, two bytes each. For example,
             // 2700 (0x0A8C) becomes 0x0A, 0x8C. Bits above 16 are dropped by the mask.
-            bytes[0] = (byte)((model.MinCctValue.Value >> 8) & 0xFF);
+            bytes[0] = (byte)((model.MinCctValue.Value >> FIRST_BYTE_SHIFT) & 0xFF);
             bytes[1] = (byte)((model.MinCctValue.Value) & 0xFF);
-            bytes[2] = (byte)((model.MaxCctValue.Value >> 8) & 0xFF);
+            bytes[2] = (byte)((model.MaxCctValue.Value >> FIRST_BYTE_SHIFT) & 0xFF);
             bytes[3] = (byte)((model.MaxCctValue.Value) & 0xFF);
-            bytes[4] = (byte)((model.CctValue.Value >> 8) & 0xFF);
+            bytes[4] = (byte)((model.CctValue.Value >> FIRST_BYTE_SHIFT) & 0xFF);
             bytes[5] = (byte)((model.CctValue.Value) & 0xFF);
-            bytes[6] = (byte)((model.WarmEfficacy.Value));
-            bytes[7] = (byte)((model.ColdEfficacy.Value));
+            bytes[6] = model.WarmEfficacy.Value;
+            bytes[7] = model.ColdEfficacy.Value;
 
             // The curve count is stored in one byte, so a value above 255 is truncated while the
             // array length above still uses the full value.
@@ -287,10 +287,10 @@ namespace FeatureCctMultiChannel
 
                 // Each curve record is the CCT in two big-endian bytes, followed by the warm
                 // percentage and then the cold percentage.
-                bytes[offset + 0] = (byte)((cctValue >> 8) & 0xFF);
+                bytes[offset + 0] = (byte)((cctValue >> FIRST_BYTE_SHIFT) & 0xFF);
                 bytes[offset + 1] = (byte)((cctValue) & 0xFF);
-                bytes[offset + 2] = (byte)(model.CctCurves.Parameters[curveCounter].WarmPercentageParameter.Value);
-                bytes[offset + 3] = (byte)(model.CctCurves.Parameters[curveCounter].ColdPercentageParameter.Value);
+                bytes[offset + 2] = model.CctCurves.Parameters[curveCounter].WarmPercentageParameter.Value;
+                bytes[offset + 3] = model.CctCurves.Parameters[curveCounter].ColdPercentageParameter.Value;
                 offset += 4;
             }
 
