@@ -11,8 +11,8 @@ namespace FeatureCctMultiChannel
 
         private const int MAX_NUMBER_CHANNELS_SUPPORTED = 10;
 
-        // Set a max limit of channels supported
-        private const int DEFAULT_MAX_NUMBER_ACTIVE_CHANNELS = 1;
+        // Number of curves active by default
+        private const int DEFAULT_NUMBER_ACTIVE_CHANNELS = 1;
 
 		// Default parameter values
 		private const int VALUE_CCT_CURVE = 2700;
@@ -141,9 +141,9 @@ namespace FeatureCctMultiChannel
 			MaxCctValue.Value = MAXCCTVALUE_VALUE;
 
 			// At least one curve is always active: the range is 1 to 10 and it starts at 1.
-			NumberOfActiveCurves.Min = DEFAULT_MAX_NUMBER_ACTIVE_CHANNELS;
+			NumberOfActiveCurves.Min = MIN_NUMBER_CHANNELS_SUPPORTED;
 			NumberOfActiveCurves.Max = MAX_NUMBER_CHANNELS_SUPPORTED;
-			NumberOfActiveCurves.Value = DEFAULT_MAX_NUMBER_ACTIVE_CHANNELS;
+			NumberOfActiveCurves.Value = DEFAULT_NUMBER_ACTIVE_CHANNELS;
 
 			// All ten curve slots are created up front whatever the active count, so raising
 			// NumberOfActiveCurves later never indexes past the list. Each starts at 2700 with 100
