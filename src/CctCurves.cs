@@ -104,9 +104,9 @@ namespace FeatureCctMultiChannel
 
             // Each line reads "Name:Value" with invariant culture, so the output does not depend
             // on the machine's number format.
-            output += string.Format(CctCurveValueParameter.Name + ":" + CctCurveValueParameter.Value.ToString(CultureInfo.InvariantCulture) + Environment.NewLine);
-            output += string.Format(WarmPercentageParameter.Name + ":" + WarmPercentageParameter.Value.ToString(CultureInfo.InvariantCulture) + Environment.NewLine);
-            output += string.Format(ColdPercentageParameter.Name + ":" + ColdPercentageParameter.Value.ToString(CultureInfo.InvariantCulture) + Environment.NewLine);
+            output += CctCurveValueParameter.Name + ":" + CctCurveValueParameter.Value.ToString(CultureInfo.InvariantCulture) + Environment.NewLine;
+            output += WarmPercentageParameter.Name + ":" + WarmPercentageParameter.Value.ToString(CultureInfo.InvariantCulture) + Environment.NewLine;
+            output += ColdPercentageParameter.Name + ":" + ColdPercentageParameter.Value.ToString(CultureInfo.InvariantCulture) + Environment.NewLine;
 
             return output;
         }
@@ -196,7 +196,7 @@ namespace FeatureCctMultiChannel
 
         #region Event handlers
 
-        private void CctCurveViewModel_PropertyChanged(object sender, ParameterChangedEventArgs parameterChangedEventArgs)
+        private void Parameter_ParameterChanged(object sender, ParameterChangedEventArgs parameterChangedEventArgs)
         {
             // Any sub-parameter change is reported upward as a status change of the whole curve.
             InvokeParameterChanged(ParameterChangedEventArgs.PropertyName.StatusProperty);
@@ -210,7 +210,7 @@ namespace FeatureCctMultiChannel
         {
             foreach (var parameter in _parameters.Values)
             {
-                parameter.ParameterChanged += CctCurveViewModel_PropertyChanged;
+                parameter.ParameterChanged += Parameter_ParameterChanged;
             }
         }
 
@@ -218,7 +218,7 @@ namespace FeatureCctMultiChannel
         {
             foreach (var parameter in _parameters.Values)
             {
-                parameter.ParameterChanged -= CctCurveViewModel_PropertyChanged;
+                parameter.ParameterChanged -= Parameter_ParameterChanged;
             }
         }
         #endregion Private
